@@ -1,0 +1,1 @@
+public enum OutputForceType { Linear, Cubic, Exponential }

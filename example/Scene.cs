@@ -6,7 +6,7 @@ using System.Reflection;
 using UnityEngine;
 
 public class Scene {
-    public static readonly string[] clips = { "Idle", "RunningInplace", "CarryingRun", "FlyingInplace", "Carrying", "Punch", "Kick", "Pick", "LOSE", "WIN" };
+    private static readonly string[] clips = { "Idle", "RunningInplace", "CarryingRun", "FlyingInplace", "Carrying", "Punch", "Kick", "Pick", "LOSE", "WIN" };
 
     public readonly GameObject hero = new GameObject("Super_Hero");
     public readonly GameObject kickButton = new GameObject("KickButton");
@@ -94,8 +94,13 @@ public class Scene {
         return script.GetType().GetMethod(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly, Type.EmptyTypes);
     }
 
+    // The hero's playing clip, or null.
+    public string Clip() {
+        return clips.FirstOrDefault(animation.IsPlaying);
+    }
+
     public string State() {
-        string clip = clips.FirstOrDefault(animation.IsPlaying);
+        string clip = Clip();
         Vector3 position = thumbArea.transform.position;
         return string.Create(CultureInfo.InvariantCulture,
             $"joystick force {stick.outputForce:F2} angle {stick.outputAngleRad:F2} alpha {area.color.a:F2} {finger.color.a:F2} inset {finger.pixelInset.x:F2} {finger.pixelInset.y:F2} area {position.x:F2} {position.y:F2} active {joystick.activeSelf}"

@@ -20,10 +20,6 @@ public class JobTests {
         return Enumerable.Repeat("", frames).ToArray();
     }
 
-    private static string Clip(Scene scene) {
-        return Scene.clips.FirstOrDefault(scene.animation.IsPlaying);
-    }
-
     private static bool Flag(Scene scene, string flag) {
         return (bool)typeof(AnimationControllerExt).GetField(flag).GetValue(scene.controller);
     }
@@ -56,15 +52,15 @@ public class JobTests {
         var s = new Scene();
         s.hero.transform.eulerAngles = new Vector3(30F, 0F, 0F);
         Play(s, "velocity 5 0 0");
-        Assert.Equal("RunningInplace", Clip(s));
+        Assert.Equal("RunningInplace", s.Clip());
         Assert.Equal(1.2F, s.animation["RunningInplace"].speed);
         Assert.Equal(10F, s.controller.maxForwardSpeed);
         Assert.Equal(0F, s.hero.transform.eulerAngles.x, 3);
         Play(s, "CarryTrue");
-        Assert.Equal("CarryingRun", Clip(s));
+        Assert.Equal("CarryingRun", s.Clip());
         Assert.Equal(1.2F, s.animation["CarryingRun"].speed);
         Play(s, "CarryFalse", "TrueFly");
-        Assert.Equal("FlyingInplace", Clip(s));
+        Assert.Equal("FlyingInplace", s.Clip());
         Assert.Equal(0.625F, s.animation["FlyingInplace"].speed, 3); // Lerp(0.25, 1, 5 / 10)
         Assert.Equal(15F, s.controller.maxForwardSpeed);
         Play(s, "");
@@ -76,70 +72,70 @@ public class JobTests {
         var s = new Scene();
         s.hero.transform.eulerAngles = new Vector3(30F, 0F, 0F);
         Play(s, "CarryTrue");
-        Assert.Equal("Carrying", Clip(s));
+        Assert.Equal("Carrying", s.Clip());
         Assert.Equal(30F, s.hero.transform.eulerAngles.x, 3);
         Play(s, "CarryFalse");
-        Assert.Equal("Idle", Clip(s));
+        Assert.Equal("Idle", s.Clip());
         Assert.Equal(0F, s.hero.transform.eulerAngles.x, 3);
         s.hero.transform.eulerAngles = new Vector3(30F, 0F, 0F);
         Play(s, "TrueFly");
-        Assert.Equal("FlyingInplace", Clip(s));
+        Assert.Equal("FlyingInplace", s.Clip());
         Assert.Equal(0F, s.hero.transform.eulerAngles.x, 3);
     }
 
     [Fact]
     public void StandingPrefersPunchThenKickThenPickAndIdlesOnlyOnSuperHero() {
         Scene s = Play(new Scene(), "PickTrue", "KickTrue", "PunchTrue");
-        Assert.Equal("Punch", Clip(s));
+        Assert.Equal("Punch", s.Clip());
         Play(s, "PunchFalse");
-        Assert.Equal("Kick", Clip(s));
+        Assert.Equal("Kick", s.Clip());
         Play(s, "KickFalse");
-        Assert.Equal("Pick", Clip(s));
+        Assert.Equal("Pick", s.Clip());
         s.hero.name = "Sidekick";
         Play(s, "PickFalse");
-        Assert.Equal("Pick", Clip(s));
+        Assert.Equal("Pick", s.Clip());
     }
 
     [Fact]
     public void VerticalSpeedAloneTakesTheStandingBranch() {
         Scene s = Play(new Scene(), "velocity 0 5 0");
-        Assert.Equal("Idle", Clip(s));
+        Assert.Equal("Idle", s.Clip());
         Assert.Equal(6F, s.controller.maxForwardSpeed);
     }
 
     [Fact]
     public void FlyingWhileCarryingPitchesTheHeroAndStandingOnTheGroundStraightensIt() {
         Scene s = Play(new Scene(), "velocity 5 0 0", "TrueFly", "CarryTrue");
-        Assert.Null(Clip(s));
+        Assert.Null(s.Clip());
         Assert.Equal(50F, s.hero.transform.eulerAngles.x, 3);
         s.hero.transform.rotation = Quaternion.identity;
         Play(s, "velocity 0 0 0");
-        Assert.Null(Clip(s));
+        Assert.Null(s.Clip());
         Assert.Equal(50F, s.hero.transform.eulerAngles.x, 3);
         Play(s, "FalseFly", "CarryFalse");
-        Assert.Equal("Idle", Clip(s));
+        Assert.Equal("Idle", s.Clip());
         Assert.Equal(0F, s.hero.transform.eulerAngles.x, 3);
     }
 
     [Fact]
     public void H5_AttackAndDefenceHoldTheirClipWhileStanding() {
         Scene s = Play(new Scene(), "playAnimationAttackStart", "TrueFly");
-        Assert.Equal("LOSE", Clip(s));
+        Assert.Equal("LOSE", s.Clip());
         Assert.False(s.kickButton.activeSelf);
         Play(s, "playAnimationAttackEnd");
-        Assert.Equal("FlyingInplace", Clip(s));
+        Assert.Equal("FlyingInplace", s.Clip());
         Play(s, "playAnimationDefenceStart", "FalseFly");
-        Assert.Equal("WIN", Clip(s));
+        Assert.Equal("WIN", s.Clip());
         Assert.True(s.kickButton.activeSelf);
         Play(s, "playAnimationDefenceEnd");
-        Assert.Equal("Idle", Clip(s));
+        Assert.Equal("Idle", s.Clip());
     }
 
     [Fact]
     public void H6_OnEndGameLeavesButtonsAndClipAsTheyWere() {
         Scene s = Play(new Scene(), "", "OnEndGame", "TrueFly", "velocity 5 0 0");
         Assert.False(s.controller.enabled);
-        Assert.Equal("Idle", Clip(s));
+        Assert.Equal("Idle", s.Clip());
         Assert.True(s.kickButton.activeSelf && s.punchButton.activeSelf);
     }
 

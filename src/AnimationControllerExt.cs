@@ -166,9 +166,9 @@ public class AnimationControllerExt : MonoBehaviour {
             else
             {
                 var temp = 0;
-                var vectTemp = transform.rotation;
+                var vectTemp = player.transform.eulerAngles;
                 vectTemp.x = temp;
-                transform.rotation = vectTemp;
+                player.transform.eulerAngles = vectTemp;
                 
                 maxForwardSpeed = 10f;
                 
@@ -221,18 +221,18 @@ public class AnimationControllerExt : MonoBehaviour {
                 else if(isFly == en)
                 {
                     var temp = 0;
-                    var vectTemp = transform.rotation;
+                    var vectTemp = player.transform.eulerAngles;
                     vectTemp.x = temp;
-                    transform.rotation = vectTemp;
+                    player.transform.eulerAngles = vectTemp;
                     
                     animationTarget.CrossFade("FlyingInplace");
                 }
                 else
                 {
                     var temp = 0;
-                    var vectTemp = transform.rotation;
+                    var vectTemp = player.transform.eulerAngles;
                     vectTemp.x = temp;
-                    transform.rotation = vectTemp;
+                    player.transform.eulerAngles = vectTemp;
                     
                     animationTarget.CrossFade("Idle");
                 }

@@ -273,8 +273,6 @@ public class JoystickCircleForWeb : MonoBehaviour {
     
     //mainly to delegate according to user's input mode, it will call showThumbFinger () and showThumbArea ()
     public void Update() {
-        isResetPreviously = false;
-
         //Web use mouse botton
         if (Input.GetMouseButton(0)) 
         {
@@ -288,6 +286,8 @@ public class JoystickCircleForWeb : MonoBehaviour {
             if (isHitOnRect && lastFingerId == -1) {
                 hasTouchOnButton = true;
                 lastFingerId = 0;
+                isResetPreviously = false;
+                StopAllCoroutines();
                 
                 if (!isThumbAreaAlwaysVisible) 
                     StartCoroutine(FadeInCoroutine(guiThumbArea, timeFadeInThumbArea, alphaInitialThumbArea));

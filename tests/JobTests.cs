@@ -50,12 +50,13 @@ public class JobTests {
     [Fact]
     public void H3_MovingRunsOnTheGroundAndFliesAtTheLerpedSpeed() {
         var s = new Scene();
-        s.hero.transform.eulerAngles = new Vector3(30F, 0F, 0F);
+        s.hero.transform.eulerAngles = new Vector3(30F, 90F, 0F);
         Play(s, "velocity 5 0 0");
         Assert.Equal("RunningInplace", s.Clip());
         Assert.Equal(1.2F, s.animation["RunningInplace"].speed);
         Assert.Equal(10F, s.controller.maxForwardSpeed);
         Assert.Equal(0F, s.hero.transform.eulerAngles.x, 3);
+        Assert.Equal(90F, s.hero.transform.eulerAngles.y, 3);
         Play(s, "CarryTrue");
         Assert.Equal("CarryingRun", s.Clip());
         Assert.Equal(1.2F, s.animation["CarryingRun"].speed);
@@ -108,13 +109,19 @@ public class JobTests {
         Scene s = Play(new Scene(), "velocity 5 0 0", "TrueFly", "CarryTrue");
         Assert.Null(s.Clip());
         Assert.Equal(50F, s.hero.transform.eulerAngles.x, 3);
-        s.hero.transform.rotation = Quaternion.identity;
+        s.hero.transform.eulerAngles = new Vector3(0F, 90F, 0F);
         Play(s, "velocity 0 0 0");
         Assert.Null(s.Clip());
         Assert.Equal(50F, s.hero.transform.eulerAngles.x, 3);
-        Play(s, "FalseFly", "CarryFalse");
+        Play(s, "CarryFalse");
+        Assert.Equal("FlyingInplace", s.Clip());
+        Assert.Equal(1F, s.hero.transform.up.y, 3); // upright again, facing where it faced
+        Assert.Equal(90F, s.hero.transform.eulerAngles.y, 3);
+        s.hero.transform.eulerAngles = new Vector3(50F, 90F, 0F);
+        Play(s, "FalseFly");
         Assert.Equal("Idle", s.Clip());
-        Assert.Equal(0F, s.hero.transform.eulerAngles.x, 3);
+        Assert.Equal(1F, s.hero.transform.up.y, 3);
+        Assert.Equal(90F, s.hero.transform.eulerAngles.y, 3);
     }
 
     [Fact]
@@ -167,7 +174,9 @@ public class JobTests {
 
     [Fact]
     public void J2_PressFadesTheThumbsInAndCentresThemThere() {
-        Scene s = Play(new Scene(), "press 600 270");
+        var s = new Scene();
+        s.stick.timeFadeOutThumbArea = 1F;
+        Play(s, "press 600 270");
         Assert.Equal(0.2F, s.area.color.a, 3); // a quarter of 0.4 s
         Assert.Equal(0.3125F, s.thumbArea.transform.position.x, 3);
         Assert.Equal(0.25F, s.thumbArea.transform.position.y, 3);
@@ -177,6 +186,9 @@ public class JobTests {
         Assert.Equal(0.6F, s.finger.color.a, 3);
         Play(s, "press 648 270");
         Assert.Equal(0.5F, s.stick.outputForce, 3);
+        Play(s, "release", "press 648 270");
+        Play(s, Idle(10));
+        Assert.Equal(0.8F, s.area.color.a, 3);
     }
 
     [Theory]
@@ -207,9 +219,9 @@ public class JobTests {
         Play(s, "");
         Assert.Equal(0F, s.finger.pixelInset.x, 3);
         Assert.Equal(0F, s.finger.pixelInset.y, 3);
-        Play(s, Idle(15));
-        Assert.Equal(0F, s.area.color.a, 2);
-        Assert.Equal(0F, s.finger.color.a, 2);
+        Play(s, Idle(4));
+        Assert.Equal(0F, s.area.color.a);
+        Assert.Equal(0F, s.finger.color.a);
         Play(s, "press 600 540");
         Assert.Equal(0.3125F, s.thumbArea.transform.position.x, 3);
     }

@@ -77,6 +77,10 @@ namespace UnityEngine {
             return coroutine;
         }
 
+        public void StopAllCoroutines() {
+            coroutines.Clear();
+        }
+
         private void Resume(Coroutine coroutine) {
             if (coroutine.routine.MoveNext())
                 coroutine.wait = coroutine.routine.Current is WaitForSeconds delay ? delay.seconds : 0F;
@@ -86,7 +90,8 @@ namespace UnityEngine {
 
         // Not in Unity: the engine's frame, which the host plays for the objects of its scene.
         // Each behaviour of an active object that is enabled gets Start once, then Update; after all
-        // Updates the coroutines running before the frame resume. Deactivating an object stops them.
+        // Updates the coroutines running before the frame and not stopped since resume. Deactivating an
+        // object stops them.
         public static void PlayFrame(float deltaTime, params GameObject[] scene) {
             Time.deltaTime = deltaTime;
             var behaviours = scene.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
@@ -100,7 +105,7 @@ namespace UnityEngine {
                 }
                 behaviour.Call("Update");
             }
-            foreach (Coroutine coroutine in waiting) {
+            foreach (Coroutine coroutine in waiting.Where(c => c.owner.coroutines.Contains(c))) {
                 if (!coroutine.owner.gameObject.activeSelf)
                     coroutine.owner.coroutines.Remove(coroutine);
                 else if ((coroutine.wait -= deltaTime) <= 0F)

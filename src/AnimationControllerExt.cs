@@ -100,10 +100,9 @@ public class AnimationControllerExt : MonoBehaviour {
     // Update is called once per frame
     public void Update () {
 
-        bool en = true;
         // Runs every frame: kick and punch are hidden whenever flying or carrying, and shown again
         // otherwise.
-        if( isFly == en || carry == en)
+        if( isFly || carry)
         {
             kickButton.SetActive(false);
             punchButton.SetActive(false);
@@ -138,7 +137,7 @@ public class AnimationControllerExt : MonoBehaviour {
             animationSpeedPercent = Mathf.Clamp(Mathf.Abs(moveSpeed / maxForwardSpeed), 0F, maxForwardSpeed);
             
             
-            if(isFly == en)
+            if(isFly)
             {
                 // maxForwardSpeed is overwritten by mode (15 flying, 10 on ground). It is read
                 // above before being set, so a mode change only affects the next frame's ratio.
@@ -147,7 +146,7 @@ public class AnimationControllerExt : MonoBehaviour {
 
 
                 //stop player running anim.
-                if ( carry == en)
+                if ( carry)
                 {
                     // Flying while carrying stops all clips and pitches the player 50 degrees
                     // about x.
@@ -173,7 +172,7 @@ public class AnimationControllerExt : MonoBehaviour {
                 maxForwardSpeed = 10f;
                 
                 
-                if ( carry == en)
+                if ( carry)
                 {
                     animationTarget["CarryingRun"].speed = Mathf.Lerp (0.25F, 1F, animationSpeedPercent);
                     animationTarget.CrossFade("CarryingRun");
@@ -199,18 +198,18 @@ public class AnimationControllerExt : MonoBehaviour {
                 return;
 
             // Priority when standing still: punch, then kick, then pick, then the idle states.
-            if (punch == en)
+            if (punch)
                 animationTarget.CrossFade("Punch");
-            else if(kick == en)
+            else if(kick)
                 animationTarget.CrossFade("Kick");
-            else if (pick == en)
+            else if (pick)
                 animationTarget.CrossFade("Pick");
             else if(gameObject.name == "Super_Hero")
             {
 
-                if( carry == en && !isFly)
+                if( carry && !isFly)
                     animationTarget.CrossFade("Carrying");
-                else if(carry == en && isFly == en)
+                else if(carry && isFly)
                 {
                     animationTarget.Stop();
                     var temp = 50f;
@@ -218,7 +217,7 @@ public class AnimationControllerExt : MonoBehaviour {
                     vectTemp.x = temp;
                     player.transform.eulerAngles = vectTemp;
                 }
-                else if(isFly == en)
+                else if(isFly)
                 {
                     var temp = 0;
                     var vectTemp = player.transform.eulerAngles;

@@ -151,9 +151,8 @@ public class AnimationControllerExt : MonoBehaviour {
                     // Flying while carrying stops all clips and pitches the player 50 degrees
                     // about x.
                     animationTarget.Stop();
-                    var temp = 50f;
                     var vectTemp = player.transform.eulerAngles;
-                    vectTemp.x = temp;
+                    vectTemp.x = 50f;
                     player.transform.eulerAngles = vectTemp;
                 }
                 else
@@ -164,9 +163,8 @@ public class AnimationControllerExt : MonoBehaviour {
             }
             else
             {
-                var temp = 0;
                 var vectTemp = player.transform.eulerAngles;
-                vectTemp.x = temp;
+                vectTemp.x = 0;
                 player.transform.eulerAngles = vectTemp;
                 
                 maxForwardSpeed = 10f;
@@ -212,25 +210,22 @@ public class AnimationControllerExt : MonoBehaviour {
                 else if(carry && isFly)
                 {
                     animationTarget.Stop();
-                    var temp = 50f;
                     var vectTemp = player.transform.eulerAngles;
-                    vectTemp.x = temp;
+                    vectTemp.x = 50f;
                     player.transform.eulerAngles = vectTemp;
                 }
                 else if(isFly)
                 {
-                    var temp = 0;
                     var vectTemp = player.transform.eulerAngles;
-                    vectTemp.x = temp;
+                    vectTemp.x = 0;
                     player.transform.eulerAngles = vectTemp;
                     
                     animationTarget.CrossFade("FlyingInplace");
                 }
                 else
                 {
-                    var temp = 0;
                     var vectTemp = player.transform.eulerAngles;
-                    vectTemp.x = temp;
+                    vectTemp.x = 0;
                     player.transform.eulerAngles = vectTemp;
                     
                     animationTarget.CrossFade("Idle");

@@ -89,17 +89,15 @@ public class JoystickCircleForWeb : MonoBehaviour {
         //if user let always visible == false, then dont show it!
         if (!isThumbAreaAlwaysVisible) 
         {
-            float alpha = 0;
             Color c = guiThumbArea.color;
-            c.a = alpha;
+            c.a = 0;
             guiThumbArea.color = c;
         }
         
         if (!isThumbFingerAlwaysVisible) 
         {
-            float alpha2 = 0;
             Color c2 = guiThumbFinger.color;
-            c2.a = alpha2;
+            c2.a = 0;
             guiThumbFinger.color = c2;
         }
     }
@@ -244,9 +242,8 @@ public class JoystickCircleForWeb : MonoBehaviour {
         }
         // timePercent is not clamped and can pass 1 on the last step, so this sets the exact
         // target alpha.
-        var alpha2 = alphaAfterFadeIn;
         var colorTemp2 = guiTextureForFadeIn.color;
-        colorTemp2.a = alpha2;
+        colorTemp2.a = alphaAfterFadeIn;
         guiTextureForFadeIn.color = colorTemp2;
     }
 
@@ -265,9 +262,8 @@ public class JoystickCircleForWeb : MonoBehaviour {
             guiTextureForFadeOut.color = colorTemp;
             yield return null;
         }
-        var alpha2 = alphaAfterFadeOut;
         var colorTemp2 = guiTextureForFadeOut.color;
-        colorTemp2.a = alpha2;
+        colorTemp2.a = alphaAfterFadeOut;
         guiTextureForFadeOut.color = colorTemp2;
     }
     

@@ -233,6 +233,4 @@ public class AnimationControllerExt : MonoBehaviour {
             }
         }
     }
-
-    public void Main() {}
 }

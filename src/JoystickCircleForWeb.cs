@@ -316,6 +316,4 @@ public class JoystickCircleForWeb : MonoBehaviour {
             isResetPreviously = true;
         }
     }
-    
-    public void Main() {}
 }

@@ -6,7 +6,7 @@ using Xunit;
 // Input, Screen and Time are static in the engine.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests {
+public class SceneTests {
     // Each line as the example takes it from standard input: the command, then a frame of 0.1 s.
     private static Scene Play(Scene scene, params string[] lines) {
         foreach (string line in lines) {
@@ -30,7 +30,7 @@ public class JobTests {
     [InlineData("KickTrue", "KickFalse", "kick")]
     [InlineData("CarryTrue", "CarryFalse", "carry")]
     [InlineData("PickTrue", "PickFalse", "pick")]
-    public void H1_ModeButtonsSetTheirFlags(string on, string off, string flag) {
+    public void ModeButtonsSetTheirFlags(string on, string off, string flag) {
         Scene s = Play(new Scene(), on);
         Assert.True(Flag(s, flag));
         Play(s, off);
@@ -38,7 +38,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void H2_KickAndPunchButtonsHideWhileFlyingOrCarrying() {
+    public void KickAndPunchButtonsHideWhileFlyingOrCarrying() {
         Scene s = Play(new Scene(), "TrueFly");
         Assert.False(s.kickButton.activeSelf || s.punchButton.activeSelf);
         Play(s, "FalseFly");
@@ -48,7 +48,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void H3_MovingRunsOnTheGroundAndFliesAtTheLerpedSpeed() {
+    public void MovingRunsOnTheGroundAndFliesAtTheLerpedSpeed() {
         var s = new Scene();
         s.hero.transform.eulerAngles = new Vector3(30F, 90F, 0F);
         Play(s, "velocity 5 0 0");
@@ -69,7 +69,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void H4_StandingCarriesFliesOrIdles() {
+    public void StandingCarriesFliesOrIdles() {
         var s = new Scene();
         s.hero.transform.eulerAngles = new Vector3(30F, 0F, 0F);
         Play(s, "CarryTrue");
@@ -125,7 +125,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void H5_AttackAndDefenceHoldTheirClipWhileStanding() {
+    public void AttackAndDefenceHoldTheirClipWhileStanding() {
         Scene s = Play(new Scene(), "playAnimationAttackStart", "TrueFly");
         Assert.Equal("LOSE", s.Clip());
         Assert.False(s.kickButton.activeSelf);
@@ -139,7 +139,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void H6_OnEndGameLeavesButtonsAndClipAsTheyWere() {
+    public void OnEndGameLeavesButtonsAndClipAsTheyWere() {
         Scene s = Play(new Scene(), "", "OnEndGame", "TrueFly", "velocity 5 0 0");
         Assert.False(s.controller.enabled);
         Assert.Equal("Idle", s.Clip());
@@ -147,7 +147,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J1_StartTakesTheAreaOffsetAndRadiusAndHidesTheThumbs() {
+    public void StartTakesTheAreaOffsetAndRadiusAndHidesTheThumbs() {
         var s = new Scene();
         s.stick.areaAvailableRatio = new Rect(0.5F, 0F, 0.5F, 1F);
         s.stick.touchOffsetRatio = new Vector2(0.1F, 0F);
@@ -173,7 +173,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J2_PressFadesTheThumbsInAndCentresThemThere() {
+    public void PressFadesTheThumbsInAndCentresThemThere() {
         var s = new Scene();
         s.stick.timeFadeOutThumbArea = 1F;
         Play(s, "press 600 270");
@@ -196,7 +196,7 @@ public class JobTests {
     [InlineData(OutputForceType.Cubic, 0, 48, 0.25F, 0F, 0F, 48F)]
     [InlineData(OutputForceType.Exponential, -48, 0, 0.3775F, -1.5708F, -48F, 0F)]
     [InlineData(OutputForceType.Linear, 300, 400, 1F, 0.6435F, 57.6F, 76.8F)]
-    public void J3_DragGivesAngleForceAndInsetPinnedBeyondTheRadius(OutputForceType type, int dx, int dy, float force, float angle, float insetX, float insetY) {
+    public void DragGivesAngleForceAndInsetPinnedBeyondTheRadius(OutputForceType type, int dx, int dy, float force, float angle, float insetX, float insetY) {
         var s = new Scene();
         s.stick.forceOutputType = type;
         Play(s, "press 480 540", "press " + (480 + dx) + " " + (540 + dy));
@@ -207,7 +207,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J4_ReleaseZeroesTheOutputsGlidesBackAndFadesOut() {
+    public void ReleaseZeroesTheOutputsGlidesBackAndFadesOut() {
         Scene s = Play(new Scene(), "press 480 540", "press 528 588");
         Play(s, Idle(5));
         Play(s, "release");
@@ -237,7 +237,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J5_DisableStopsTheJoystick() {
+    public void DisableStopsTheJoystick() {
         Scene s = Play(new Scene(), "press 480 540", "Disable", "press 528 540");
         Assert.False(s.joystick.activeSelf);
         Assert.Equal(0F, s.stick.outputForce);
